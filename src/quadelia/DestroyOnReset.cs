@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace quadelia
+{
+	public class DestroyOnReset : MonoBehaviour {
+	
+	}
+}
