@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) { return Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true; }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return Alive(o); }
-		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && !Alive(this); }
+		public override bool Equals(object o) { return ReferenceEquals(this, o) || o == null && !Alive(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public int GetInstanceID() { return base.GetHashCode(); }

@@ -150,7 +150,7 @@ namespace UnityEngine
 	/// <summary>No controller assets: triggers are recorded and Play sets the current state.</summary>
 	public sealed class Animator : Behaviour
 	{
-		string state = "";
+		[SerializeField] string state = "";
 		public readonly List<string> triggers = new List<string>();
 		public float speed = 1f;
 		public void SetTrigger(string name) { triggers.Add(name); }

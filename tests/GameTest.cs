@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's and the game's statics are shared, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts with an empty scene and empty PlayerPrefs in a temporary file, and fails on any
+/// exception that a message threw.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	static readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".txt");
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsPath);
+		Host.Reset();
+		PlayerPrefs.DeleteAll();
+	}
+
+	public void Dispose()
+	{
+		var thrown = Host.Exceptions.ToArray();
+		Host.Reset();
+		File.Delete(PrefsPath);
+		Assert.Empty(thrown);
+	}
+}
