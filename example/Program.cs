@@ -7,16 +7,16 @@ using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-static class Program
+public static class Program
 {
 	const float Frame = 1f / 60f;
 
-	static void Frames(int n)
+	public static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++) { Host.Step(Frame); }
 	}
 
-	static GameObject Named(string name)
+	public static GameObject Named(string name)
 	{
 		// The live, active object with that name, one that takes touches first.
 		GameObject[] found = Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
@@ -68,6 +68,20 @@ static class Program
 			IEnumerable<string> playing = m == null ? new string[0] : m.GetComponentsInChildren<AudioSource>()
 				.Where(a => a.isPlaying && a.clip != null && a.volume > 0 && !a.mute).Select(a => a.clip.name).Distinct();
 			Console.WriteLine(manager + " playing: " + string.Join(", ", playing));
+		}
+	}
+
+	/// <summary>Carries out one command line; false when it says quit.</summary>
+	public static bool Run(string line)
+	{
+		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) { return true; }
+		Console.WriteLine("> " + line.Trim());
+		try {
+			return Run(w);
+		} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+			Console.WriteLine("bad command: " + line.Trim());
+			return true;
 		}
 	}
 
@@ -131,23 +145,20 @@ static class Program
 		return true;
 	}
 
-	static void Main()
+	/// <summary>Hands the device's outputs to the console, registers the start and loads "Logo".</summary>
+	public static void Start()
 	{
 		Host.OpenedURL = url => Console.WriteLine("opened URL: " + url);
 		PopupUtility.onOpen = (title, message, yes) => Console.WriteLine("popup: " + title + " / " + message + " [" + yes + "]");
 		TwitterUtility.onTweet = text => Console.WriteLine("tweet: " + text);
 		Scenes.Register();
 		Host.LoadScene("Logo");
+	}
+
+	static void Main()
+	{
+		Start();
 		string line;
-		while ((line = Console.ReadLine()) != null) {
-			string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) { continue; }
-			Console.WriteLine("> " + line.Trim());
-			try {
-				if (!Run(w)) { break; }
-			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
-				Console.WriteLine("bad command: " + line.Trim());
-			}
-		}
+		while ((line = Console.ReadLine()) != null && Run(line)) { }
 	}
 }

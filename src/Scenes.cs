@@ -334,7 +334,8 @@ public static class Scenes
 			{
 				GameObject[] crows = { MakeCrow(w, 8, 3.8f, new Vector3(-3, -3, 0)).gameObject, MakeCrow(w, 9, 3.6f, new Vector3(-2, -3, 0)).gameObject };
 				GameObject clock = Spr("Clock", w, 7, 3.2f);
-				clock.AddComponent<Animator>();
+				// No controller asset: the clock's animator starts in the state its controller enters.
+				clock.AddComponent<Animator>().Play("ClockIdle", 0, 0);
 				Set(clock.AddComponent<Clock>(), "TargetCrows", crows, "CenterPosition", new Vector3(0, 0.4f, 0));
 				Spr("choshin", clock, 0, 0);
 				Spr("tanshin", clock, 0, 0);

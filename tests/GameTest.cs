@@ -21,6 +21,27 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.DeleteAll();
 	}
 
+	/// <summary>Starts the game as the host does and waits through the logos to the title.</summary>
+	protected static void Launch()
+	{
+		Program.Start();
+		Program.Run("wait 6");
+	}
+
+	/// <summary>Carries out host commands and returns what they printed.</summary>
+	protected static string Say(params string[] commands)
+	{
+		var output = new StringWriter();
+		var was = Console.Out;
+		Console.SetOut(output);
+		try {
+			foreach (var command in commands) { Program.Run(command); }
+		} finally {
+			Console.SetOut(was);
+		}
+		return output.ToString();
+	}
+
 	public void Dispose()
 	{
 		var thrown = Host.Exceptions.ToArray();
