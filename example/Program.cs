@@ -49,17 +49,22 @@ public static class Program
 			.OrderBy(r => r.transform.position.x).Select(r => r.sprite.name));
 	}
 
+	static string Label(Component c)
+	{
+		return (c.transform.parent != null ? c.transform.parent.name + "/" : "") + c.name;
+	}
+
 	static void Screen()
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName + ", state: " + quadelia.GameManager.getGameState());
 		foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>()) {
-			if (Visible(t.gameObject) && t.text != "") { Console.WriteLine("text " + t.name + ": " + t.text); }
+			if (Visible(t.gameObject) && t.text != "") { Console.WriteLine("text " + Label(t) + ": " + t.text); }
 		}
 		foreach (SpriteFont f in Object.FindObjectsOfType<SpriteFont>()) {
-			if (Visible(f.gameObject)) { Console.WriteLine("number " + (f.transform.parent != null ? f.transform.parent.name + "/" : "") + f.name + ": " + Digits(f)); }
+			if (Visible(f.gameObject)) { Console.WriteLine("number " + Label(f) + ": " + Digits(f)); }
 		}
 		IEnumerable<string> buttons = Object.FindObjectsOfType<Collider2D>()
-			.Where(c => c.enabled && Visible(c.gameObject) && c.GetComponents<MonoBehaviour>().Any(m => m.GetType().GetMethod("OnMouseDown",
+			.Where(c => c.enabled && Visible(c.gameObject) && c.GetComponents<MonoBehaviour>().Any(m => m is c03t05.GUI_Button || m.GetType().GetMethod("OnMouseDown",
 				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null))
 			.Select(c => c.name).Distinct();
 		Console.WriteLine("buttons: " + string.Join(", ", buttons));
