@@ -359,7 +359,7 @@ public static class Scenes
 				GameObject wire = Box("Wire", w, 10, 1, 1.6f, 0.2f, ENEMY);
 				wire.AddComponent<ParticleSystem>();
 				wire.AddComponent<Wire>().ElecCurve = Curve(0, 0, 0.6f, 0, 0.61f, 1, 0.9f, 1, 0.91f, 0, 1, 0);
-				BoundObject barrel = Box("Barrel", w, 11, 2.5f, 0.5f, 0.5f, ENEMY).AddComponent<BoundObject>();
+				BoundObject barrel = Box("Barrel", w, 11, 2f, 0.5f, 0.5f, ENEMY).AddComponent<BoundObject>();
 				barrel.Gravity = -3;
 				barrel.TargetBoundHeight = 2;
 				barrel.RootPos = new Vector2(0, -0.25f);

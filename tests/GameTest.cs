@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,10 +22,24 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.DeleteAll();
 	}
 
-	/// <summary>Starts the game as the host does and waits through the logos to the title.</summary>
+	/// <summary>
+	/// Starts the game as the host does, as a new process would, and waits through the logos to
+	/// the title: Sound keeps the managers it first found, a test's world ago, and GameManager
+	/// starts the rain and title music on the process's first frame only, so both are set anew as
+	/// soon as the game scene is built, before its Awake and Start.
+	/// </summary>
 	protected static void Launch()
 	{
+		typeof(quadelia.GameManager).GetField("first", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		Program.Start();
+		var build = typeof(Scenes).GetMethod("BuildGame", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate<Action>();
+		Host.RegisterScene("submit_Launchar_tate", () =>
+		{
+			build();
+			Sound.Master = Singleton<SoundManager>.Instance;
+			Sound.BGM = Singleton<BGMManager>.Instance;
+			Sound.SE = Singleton<SEManager>.Instance;
+		});
 		Program.Run("wait 6");
 	}
 

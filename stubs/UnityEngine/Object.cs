@@ -69,8 +69,11 @@ namespace UnityEngine
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
+			bool was = activeInHierarchy;
 			selfActive = value;
 			if (value) { Engine.AwakeTree(this); }
+			// A particle system that plays on awake starts again whenever its object is activated.
+			if (value && !was) { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) { if (p.playOnAwake) { p.Play(false); } } }
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
