@@ -22,13 +22,34 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.DeleteAll();
 	}
 
-	/// <summary>
-	/// Starts the game as the host does, as a new process would, and waits through the logos to
-	/// the title: Sound keeps the managers it first found, a test's world ago, and GameManager
-	/// starts the rain and title music on the process's first frame only, so both are set anew as
-	/// soon as the game scene is built, before its Awake and Start.
-	/// </summary>
+	/// <summary>Starts the game as the host does and waits through the logos to the title.</summary>
 	protected static void Launch()
+	{
+		Start();
+		Program.Run("wait 6");
+	}
+
+	/// <summary>Starts the game as the host does and runs frames until the game scene is loaded.</summary>
+	protected static void Load()
+	{
+		Start();
+		while (Application.loadedLevelName != "submit_Launchar_tate") { Program.Frames(1); }
+	}
+
+	/// <summary>Launch, then the start button: the main game runs.</summary>
+	protected static void Play()
+	{
+		Load();
+		Program.Run("wait 2.5");
+		Program.Run("tap StartButton");
+	}
+
+	/// <summary>
+	/// Starts as a new process would: Sound keeps the managers it first found, a test's world ago,
+	/// and GameManager starts the rain and title music on the process's first frame only, so both
+	/// are set anew as soon as the game scene is built, before its Awake and Start.
+	/// </summary>
+	static void Start()
 	{
 		typeof(quadelia.GameManager).GetField("first", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		Program.Start();
@@ -40,7 +61,6 @@ public abstract class GameTest : IDisposable
 			Sound.BGM = Singleton<BGMManager>.Instance;
 			Sound.SE = Singleton<SEManager>.Instance;
 		});
-		Program.Run("wait 6");
 	}
 
 	/// <summary>Carries out host commands and returns what they printed.</summary>

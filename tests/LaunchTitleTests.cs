@@ -69,7 +69,7 @@ public class LaunchTitleTests : GameTest
 	[Fact]
 	public void The_title_fades_in_and_its_buttons_open_the_ranking_the_options_and_the_game()
 	{
-		Game.Load();
+		Load();
 		Say("wait 0.5");
 		Assert.InRange(Renderer("TitleLogo").color.a, 0.1f, 0.9f);
 		Say("wait 2");
@@ -89,7 +89,7 @@ public class LaunchTitleTests : GameTest
 	[Fact]
 	public void A_tap_during_the_title_fade_in_only_ends_it_then_start_closes_the_title_over_a_second()
 	{
-		Game.Load();
+		Load();
 		Say("wait 0.5", "tap StartButton");
 		Assert.Equal(GameManager.State.Title, GameManager.getGameState());
 		Assert.Equal((1f, 1f), (Renderer("TitleLogo").color.a, Renderer("StartButton").color.a));
@@ -99,30 +99,5 @@ public class LaunchTitleTests : GameTest
 		Assert.InRange(Renderer("TitleLogo").color.a, 0.3f, 0.7f);
 		Say("wait 0.6");
 		Assert.Null(GameObject.Find("TitleLogo"));
-	}
-}
-
-/// <summary>
-/// The game as the host starts it, with Sound's managers those of this test's world: Sound reads
-/// them once per process, so after an earlier test they are that test's, destroyed.
-/// </summary>
-static class Game
-{
-	/// <summary>Starts the host and runs frames until the game scene is loaded.</summary>
-	public static void Load()
-	{
-		Program.Start();
-		while (Application.loadedLevelName != "submit_Launchar_tate") { Program.Frames(1); }
-		Sound.Master = Singleton<SoundManager>.Instance;
-		Sound.BGM = Singleton<BGMManager>.Instance;
-		Sound.SE = Singleton<SEManager>.Instance;
-	}
-
-	/// <summary>Launch, then the start button: the main game runs.</summary>
-	public static void Play()
-	{
-		Load();
-		Program.Run("wait 2.5");
-		Program.Run("tap StartButton");
 	}
 }

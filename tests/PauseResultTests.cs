@@ -4,31 +4,8 @@ using quadelia;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Launches as a new process would: Sound keeps the managers that it first found, a test's world
-/// ago, and GameManager starts the rain and title music on the process's first frame only. Sound
-/// is pointed at the new managers as soon as the game scene is built, before its Awake and Start.
-/// </summary>
-public abstract class LaunchAnewTest : GameTest
-{
-	protected new static void Launch()
-	{
-		typeof(GameManager).GetField("first", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		Program.Start();
-		var build = typeof(Scenes).GetMethod("BuildGame", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate<System.Action>();
-		Host.RegisterScene("submit_Launchar_tate", () =>
-		{
-			build();
-			Sound.Master = Singleton<SoundManager>.Instance;
-			Sound.BGM = Singleton<BGMManager>.Instance;
-			Sound.SE = Singleton<SEManager>.Instance;
-		});
-		Program.Run("wait 6");
-	}
-}
-
 /// <summary>Pause (button, app, frame skip, Pauser) and the result screen.</summary>
-public class PauseResultTests : LaunchAnewTest
+public class PauseResultTests : GameTest
 {
 	const string Water = "impact_hit_m_water_w_a_01_lp";	// the SE that MuteSEOnPause guards
 

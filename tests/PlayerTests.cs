@@ -12,7 +12,7 @@ public class PlayerTests : GameTest
 	public void The_player_lands_and_its_death_stops_the_score_records_it_in_the_ranking_and_opens_the_result()
 	{
 		Random.seed = 1;
-		Game.Load();
+		Load();
 		Transform player = GameObject.Find("Player").transform;
 		Say("wait 2");
 		Assert.Equal(0.3f, player.position.y, 0.001f);	// feet on the ground's top
@@ -31,7 +31,7 @@ public class PlayerTests : GameTest
 	// The game scene at the title, where the player stands on the ground with nothing about.
 	static Transform Standing()
 	{
-		Game.Load();
+		Load();
 		Program.Run("wait 2");
 		return GameObject.Find("Player").transform;
 	}

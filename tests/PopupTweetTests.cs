@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The review popup and the Twitter button on the result screen.</summary>
-public class PopupTweetTests : LaunchAnewTest
+public class PopupTweetTests : GameTest
 {
 	const string StateKey = "submit_launch_key_state", CountKey = "submit_launch_key_count";
 

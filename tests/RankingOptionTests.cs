@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The ranking screen, the options and the player's name.</summary>
-public class RankingOptionTests : LaunchAnewTest
+public class RankingOptionTests : GameTest
 {
 	const string NameKey = "quadelia:PlayerName:";
 

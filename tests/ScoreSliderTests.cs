@@ -22,7 +22,7 @@ public class ScoreSliderTests : GameTest
 	public void The_score_grows_with_time_and_scale_on_the_score_font_and_the_seed_leaf_shows_near_the_best()
 	{
 		PlayerPrefs.SetInt("quadelia:EASY:score0", 60);	// the best: the leaf appears past 10
-		Game.Play();
+		Play();
 		GameObject leaf = GameObject.Find("HighscoreSeedLeaf").transform.GetChild(0).gameObject;
 		Assert.InRange(Gain("wait 1.8"), 8, 10);
 		Assert.False(leaf.activeSelf);
@@ -41,7 +41,7 @@ public class ScoreSliderTests : GameTest
 	[Fact]
 	public void A_drag_sets_the_scale_between_its_bounds_with_its_sounds_and_the_scale_reaches_animators_filters_and_blur()
 	{
-		Game.Play();
+		Play();
 		Animator animator = GameObject.Find("Player").GetComponent<Animator>();
 		SpriteRenderer[] blur = Copies(GameObject.Find("Player").transform.FindChild("Sprite"));
 		AudioLowPassFilter filter = GameObject.Find("BGMManager").GetComponentInChildren<AudioLowPassFilter>();
@@ -63,7 +63,7 @@ public class ScoreSliderTests : GameTest
 	[Fact]
 	public void Between_its_ends_the_knob_scales_linearly_on_each_side_of_the_middle_and_a_small_move_is_silent()
 	{
-		Game.Play();
+		Play();
 		Assert.DoesNotContain("ui_touch_hold", Say("drag TimeSliderKnob 5", "screen"));
 		Say("drag TimeSliderKnob 115");	// a quarter of the way up from the middle
 		Assert.Equal(1.5f, GameTimer.getTimeScale(), 0.001f);

@@ -20,7 +20,7 @@ public class StageTests : GameTest
 	public void Waves_stream_and_go_the_level_rises_after_LevelUpNum_waves_and_the_bridge_speeds_the_scroll()
 	{
 		Random.seed = 1;
-		Game.Play();
+		Play();
 		Say("wait 6");
 		GameObject first = Assert.Single(Waves());
 		Assert.Equal("WavePool", first.transform.parent.name);
