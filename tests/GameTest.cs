@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsPath);
 		Host.Reset();
 		PlayerPrefs.DeleteAll();
+		MusicPlayerInterface.headPhonePlugged = MusicPlayerInterface.musicPlaying = AndroidInterface.hasAudioFocus = false;
+		MusicPlayerInterface.osVolume = 1;
 	}
 
 	/// <summary>Starts the game as the host does and waits through the logos to the title.</summary>

@@ -24,16 +24,12 @@ public class SmallPartsTests : GameTest
 	[Fact]
 	public void On_a_screen_held_upright_the_game_lays_out_its_camera_on_the_long_side_as_on_a_level_one()
 	{
-		try {
-			Host.SetScreen(640, 1136);
-			Launch();
-			// The slider takes 160 of 640 pixels of the short side: the game is 976 of 1136 wide.
-			Rect rect = Camera.main.rect;
-			Assert.Equal(976f / 1136, rect.width, 4);
-			Assert.Equal(1 - 976f / 1136, rect.x, 4);
-			Assert.Equal(3.2f * 800 / 976, Camera.main.orthographicSize, 4);
-		} finally {
-			Host.SetScreen(1136, 640);
-		}
+		Host.SetScreen(640, 1136);
+		Launch();
+		// The slider takes 160 of 640 pixels of the short side: the game is 976 of 1136 wide.
+		Rect rect = Camera.main.rect;
+		Assert.Equal(976f / 1136, rect.width, 4);
+		Assert.Equal(1 - 976f / 1136, rect.x, 4);
+		Assert.Equal(3.2f * 800 / 976, Camera.main.orthographicSize, 4);
 	}
 }

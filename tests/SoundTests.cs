@@ -55,69 +55,48 @@ public class SoundTests : GameTest
 	[Fact]
 	public void On_iPhone_other_music_headphones_and_backgrounding_mute_the_sound_and_their_end_restores_it()
 	{
-		try {
-			Host.SetPlatform(RuntimePlatform.IPhonePlayer);
-			Launch();
-			Assert.Equal("", Heard("BGMManager", "music on"));
-			Assert.Equal(Rain, Heard("SEManager"));
-			Assert.Equal(Title, Heard("BGMManager", "music off"));
-			Assert.Equal("", Heard("BGMManager", "headphones in", "headphones out"));
-			Assert.Equal("", Heard("SEManager"));
-			Assert.Equal(Title, Heard("BGMManager", "volume 0.5"));
-			Assert.Equal(Rain, Heard("SEManager"));
-			Assert.Equal("", Heard("BGMManager", "app pause", "app resume", "wait 0.1"));
-			Assert.Equal(Title, Heard("BGMManager", "wait 0.3"));
-		} finally {
-			Host.SetPlatform(RuntimePlatform.LinuxPlayer);
-			MusicPlayerInterface.headPhonePlugged = false;
-			MusicPlayerInterface.musicPlaying = false;
-			MusicPlayerInterface.osVolume = 1;
-		}
+		Host.SetPlatform(RuntimePlatform.IPhonePlayer);
+		Launch();
+		Assert.Equal("", Heard("BGMManager", "music on"));
+		Assert.Equal(Rain, Heard("SEManager"));
+		Assert.Equal(Title, Heard("BGMManager", "music off"));
+		Assert.Equal("", Heard("BGMManager", "headphones in", "headphones out"));
+		Assert.Equal("", Heard("SEManager"));
+		Assert.Equal(Title, Heard("BGMManager", "volume 0.5"));
+		Assert.Equal(Rain, Heard("SEManager"));
+		Assert.Equal("", Heard("BGMManager", "app pause", "app resume", "wait 0.1"));
+		Assert.Equal(Title, Heard("BGMManager", "wait 0.3"));
 	}
 
 	[Fact]
 	public void On_Android_the_audio_focus_is_given_back_in_the_background_and_unplugged_headphones_mute()
 	{
-		try {
-			Host.SetPlatform(RuntimePlatform.Android);
-			Launch();
-			Assert.True(AndroidInterface.hasAudioFocus);
-			Say("app pause");
-			Assert.False(AndroidInterface.hasAudioFocus);
-			Say("app resume");
-			Assert.True(AndroidInterface.hasAudioFocus);
-			Assert.Equal("", Heard("BGMManager", "headphones out"));
-			Assert.Equal("", Heard("SEManager"));
-			Assert.Equal(Title, Heard("BGMManager", "headphones in"));
-			Assert.Equal(Rain, Heard("SEManager", "headphones out", "volume 0.5"));
-			Assert.Equal(Title, Heard("BGMManager"));
-		} finally {
-			Host.SetPlatform(RuntimePlatform.LinuxPlayer);
-			AndroidInterface.hasAudioFocus = false;
-			MusicPlayerInterface.headPhonePlugged = false;
-			MusicPlayerInterface.osVolume = 1;
-		}
+		Host.SetPlatform(RuntimePlatform.Android);
+		Launch();
+		Assert.True(AndroidInterface.hasAudioFocus);
+		Say("app pause");
+		Assert.False(AndroidInterface.hasAudioFocus);
+		Say("app resume");
+		Assert.True(AndroidInterface.hasAudioFocus);
+		Assert.Equal("", Heard("BGMManager", "headphones out"));
+		Assert.Equal("", Heard("SEManager"));
+		Assert.Equal(Title, Heard("BGMManager", "headphones in"));
+		Assert.Equal(Rain, Heard("SEManager", "headphones out", "volume 0.5"));
+		Assert.Equal(Title, Heard("BGMManager"));
 	}
 
 	[Fact]
 	public void On_iPhone_music_muted_before_backgrounding_stays_muted_after_and_device_changes_wait_for_the_return()
 	{
-		try {
-			Host.SetPlatform(RuntimePlatform.IPhonePlayer);
-			MusicPlayerInterface.musicPlaying = true;
-			Launch();
-			Assert.Equal("", Heard("BGMManager"));
-			Assert.Equal(Title, Heard("BGMManager", "music off"));
-			Assert.Equal("", Heard("BGMManager", "headphones in", "headphones out", "app pause", "app resume", "wait 1"));
-			// For a quarter second after the return the device is not read; a volume press then is acted on after.
-			Assert.Equal("", Heard("BGMManager", "app pause", "app resume", "volume 0.5"));
-			Assert.Equal(Title, Heard("BGMManager", "wait 0.3"));
-		} finally {
-			Host.SetPlatform(RuntimePlatform.LinuxPlayer);
-			MusicPlayerInterface.headPhonePlugged = false;
-			MusicPlayerInterface.musicPlaying = false;
-			MusicPlayerInterface.osVolume = 1;
-		}
+		Host.SetPlatform(RuntimePlatform.IPhonePlayer);
+		MusicPlayerInterface.musicPlaying = true;
+		Launch();
+		Assert.Equal("", Heard("BGMManager"));
+		Assert.Equal(Title, Heard("BGMManager", "music off"));
+		Assert.Equal("", Heard("BGMManager", "headphones in", "headphones out", "app pause", "app resume", "wait 1"));
+		// For a quarter second after the return the device is not read; a volume press then is acted on after.
+		Assert.Equal("", Heard("BGMManager", "app pause", "app resume", "volume 0.5"));
+		Assert.Equal(Title, Heard("BGMManager", "wait 0.3"));
 	}
 
 	[Fact]
