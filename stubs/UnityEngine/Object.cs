@@ -23,7 +23,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || o == null && !Alive(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object o) { if (Alive(o)) { Engine.Destroy(o); } }
 		public static void DontDestroyOnLoad(Object o)
@@ -167,15 +166,11 @@ namespace UnityEngine
 			MethodInfo m = Engine.FindMethod(GetType(), method);
 			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
 		}
-		public void StopCoroutine(string method) { Engine.routines.RemoveAll(r => r.owner == this && r.method == method); }
-		public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
-		public static void print(object message) { Console.WriteLine(message); }
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal string method;
 		internal IEnumerator routine;
 		internal object wait;
 		internal float waitLeft;
@@ -212,7 +207,6 @@ namespace UnityEngine
 				if ((object)value != null && !go.asset && gameObject.activeInHierarchy) { Engine.AwakeTree(go); }
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 		public Transform root { get { return (object)mParent == null ? this : mParent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
@@ -253,8 +247,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 v) { position += v; }
 	}
 
 	// The inspector's attributes: read by nothing but the stand-in's copying rules.

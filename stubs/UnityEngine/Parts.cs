@@ -11,7 +11,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public float depth;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
@@ -83,18 +82,16 @@ namespace UnityEngine
 	public sealed class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public int frequency { get; private set; }
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public float length { get { return frequency == 0 ? 0 : (float)samples / frequency; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -104,7 +101,6 @@ namespace UnityEngine
 		float position;
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
 		public bool mute;
@@ -114,21 +110,19 @@ namespace UnityEngine
 			get { return (int)position; }
 			set { position = value; }
 		}
-		public float time { get { return clip == null ? 0 : position / clip.frequency; } }
 
 		public void Play() { isPlaying = clip != null; if (!sources.Contains(this)) { sources.Add(this); } }
 		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; position = 0; }
 		/// <summary>A one-shot plays over the source without touching its clock; the host hears of it.</summary>
-		public void PlayOneShot(AudioClip shot) { PlayOneShot(shot, 1f); }
-		public void PlayOneShot(AudioClip shot, float volumeScale) { if (shot != null) { Host.OneShots.Add(shot.name); } }
+		public void PlayOneShot(AudioClip shot) { if (shot != null) { Host.OneShots.Add(shot.name); } }
 
 		internal static void Advance(float dt)
 		{
 			sources.RemoveAll(s => s.destroyed);
 			foreach (AudioSource s in sources) {
 				if (!s.isPlaying || !s.go.activeInHierarchy) { continue; }
-				s.position += s.clip.frequency * dt * s.pitch;
+				s.position += s.clip.frequency * dt;
 				if (s.position >= s.clip.samples) {
 					if (s.loop && s.clip.samples > 0) { s.position %= s.clip.samples; } else { s.Stop(); }
 				}
@@ -190,8 +184,7 @@ namespace UnityEngine
 		public struct Particle
 		{
 			public Vector3 position, velocity;
-			public float rotation, lifetime, startLifetime, size;
-			public Color32 color;
+			public float rotation, lifetime, startLifetime;
 		}
 
 		public void Play() { Play(true); }
@@ -212,12 +205,6 @@ namespace UnityEngine
 			return n;
 		}
 		public void SetParticles(Particle[] from, int size) { particles = from.Take(size).ToArray(); }
-	}
-
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	}
 }
 

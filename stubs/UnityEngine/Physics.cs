@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		public Vector2 size = Vector2.one;
 		public Vector2 center;
-		public bool isTrigger;
 
 		internal void Box(out Vector2 min, out Vector2 max)
 		{
@@ -69,8 +68,6 @@ namespace UnityEngine
 		bool sleeping;
 		public Vector2 velocity;
 		public float angularVelocity;
-		public float gravityScale = 1f;
-		public bool isKinematic;
 		public bool IsSleeping() { return sleeping; }
 		public void Sleep() { sleeping = true; }
 		public void WakeUp() { sleeping = false; }
@@ -90,7 +87,6 @@ namespace UnityEngine
 		public Vector2 point;
 		public float fraction;
 		public Collider2D collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
@@ -98,7 +94,6 @@ namespace UnityEngine
 	{
 		internal static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
-		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
 	}
 
 	public static class Physics
@@ -124,10 +119,7 @@ namespace UnityEngine
 		}
 
 		public static Collider2D OverlapPoint(Vector2 point) { return Hits(point, ~0).FirstOrDefault(); }
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return Hits(point, layerMask).FirstOrDefault(); }
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, ~0); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, ~0); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			Vector2 d = direction.magnitude > 0 ? direction / direction.magnitude : direction;

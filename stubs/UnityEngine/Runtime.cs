@@ -54,7 +54,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
 	}
 
@@ -128,8 +127,6 @@ namespace UnityEngine
 			}
 		}
 		static void Save() { File.WriteAllLines(Path, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value))); }
-		/// <summary>Forgets what was read, so the next call reads the file again (a new run).</summary>
-		public static void Reload() { values = null; }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v; int i; return Values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
@@ -144,7 +141,6 @@ namespace UnityEngine
 	{
 		static System.Random random = new System.Random();
 		public static int seed { set { random = new System.Random(value); } }
-		public static float value { get { return (float)random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 	}
@@ -170,7 +166,6 @@ namespace UnityEngine
 		static TouchScreenKeyboard current;
 		public string text;
 		public bool active = true;
-		public bool done;
 
 		public static bool visible { get { return current != null && current.active; } }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type)
@@ -183,7 +178,6 @@ namespace UnityEngine
 			if (current == null) { return; }
 			current.text = text;
 			current.active = false;
-			current.done = true;
 			current = null;
 		}
 	}
