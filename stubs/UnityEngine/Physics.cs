@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		internal virtual bool Holds(Vector2 p) { return false; }
 		internal virtual bool Overlaps(Collider2D other) { return false; }
-		internal bool Live { get { return enabled && !destroyed && go.activeInHierarchy && !go.asset && !go.destroyed; } }
 		internal bool HasBody { get { for (Transform t = transform; t != null; t = t.parent) { if (t.GetComponent<Rigidbody2D>() != null) { return true; } } return false; } }
 	}
 
@@ -110,7 +109,7 @@ namespace UnityEngine
 		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
-		internal static IEnumerable<Collider2D> Colliders() { return Object.FindObjectsOfType<Collider2D>().Where(c => c.Live); }
+		internal static IEnumerable<Collider2D> Colliders() { return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled); }
 
 		// Colliders holding the point, nearest to the camera (lowest z) first.
 		internal static IEnumerable<Collider2D> Hits(Vector2 p, int mask)
