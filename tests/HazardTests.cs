@@ -273,7 +273,7 @@ public class HazardTests : GameTest
 		GameObject drop = rain.GetObjectForType(), below = rain.GetObjectForType();
 		Transform streak = drop.transform.Find("Sprite");
 		drop.transform.position = new Vector3(5, 3, 0);
-		below.transform.position = new Vector3(6, MainCameraManager.UNDER_LIMIT - 0.5f, 0);
+		below.transform.position = new Vector3(6, MainCameraManager.UNDER_LIMIT - 1.5f, 0);	// below the ground, which it would hit first
 
 		Frames(1);	// (-0.5, -15) a second, times 2 squared
 		Assert.Equal(new Vector3(5 - 1 / 30f, 2, 0), drop.transform.position);
@@ -282,12 +282,11 @@ public class HazardTests : GameTest
 		Assert.Equal("RaindropDropped", below.tag);
 
 		drop.transform.position = new Vector3(5, 0.5f, 0);
-		Frames(1);	// into the ground
+		Frames(2);	// into the ground, then the physics step splashes it before Update shrinks it
 		Assert.Equal("RaindropDropped", drop.tag);
 		Assert.False(drop.collider2D.enabled);
 		Transform crown = Object.FindObjectsOfType<ParticleMonitor>().Single(m => m.name == "RaindropCrownFX").transform;
 		Assert.Equal(new Vector3(5 - 1 / 30f, 0, 0), crown.position);
-		Frames(1);
 		Assert.Equal(10.5f, streak.localScale.y, 3);
 		Assert.True(drop.activeSelf);
 		Frames(3);

@@ -68,11 +68,12 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Wind_lifts_the_player_until_it_leaves_the_field_and_carried_out_of_the_camera_it_dies()
+	public void Wind_lifts_the_player_until_it_leaves_the_field_carried_out_of_the_camera_it_dies_and_a_reset_inside_the_field_lands_it()
 	{
 		Transform player = Standing();
 		GameObject wind = Box("Wind", 0, player.position, new Vector2(2, 2));
 		wind.AddComponent<WindField>().WindStrength = new Vector2(0, 4);
+		wind.AddComponent<DestroyOnReset>();	// as a wave's field, gone on a reset
 		Say("wait 1");
 		Assert.True(player.position.y > 0.5f);
 		wind.transform.position += Vector3.right * 5;
@@ -80,8 +81,11 @@ public class PlayerTests : GameTest
 		Assert.Equal(0.3f, player.position.y, 0.001f);
 		Assert.False(Dead);
 		wind.transform.position = player.position;
-		wind.transform.localScale = new Vector3(1, 20, 1);
+		wind.transform.localScale = new Vector3(3, 20, 1);	// over the point a reset puts the player at too
 		Say("wait 6");
 		Assert.True(Dead);
+		Say("tap RestartButton", "wait 4");	// a reset with the player inside the field
+		Assert.Equal(0.3f, player.position.y, 0.001f);
+		Assert.False(Dead);
 	}
 }

@@ -135,7 +135,7 @@ namespace UnityEngine
 			return best;
 		}
 
-		// After Update: pairs that start to overlap get OnTriggerEnter2D, pairs that stop get OnTriggerExit2D.
+		// At the physics step, before the mouse messages and Update: pairs that start to overlap get OnTriggerEnter2D, pairs that stop get OnTriggerExit2D.
 		internal static void SendTriggers()
 		{
 			Collider2D[] all = Colliders().ToArray();
