@@ -462,7 +462,8 @@ public static class Scenes
 			ConvergenceParticle particle = r.AddComponent<ConvergenceParticle>();
 			particle.startColor = new Color[] { Color.white };
 			particle.colorVariationLength = 1;
-		}));
+			particle.moveCurve = particle.sizeCurve = particle.alphaCurve = Curve(0, 0, 1, 1);
+		})).setActive(true);
 		convergence.AddComponent<Pauser>();
 	}
 

@@ -37,7 +37,7 @@ public class HazardTests : GameTest
 	[Fact]
 	public void In_play_a_crow_cautions_then_dives_into_the_player_and_the_other_drops_its_pot()
 	{
-		Random.seed = 1;
+		Random.seed = 8;	// the crows come first
 		Launch();
 		Say("tap StartButton");
 		Host.OneShots.Clear();

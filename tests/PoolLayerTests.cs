@@ -61,6 +61,23 @@ public class PoolLayerTests : GameTest
 	public void Effects_are_skipped_off_screen_dropped_when_all_three_are_out_and_go_back_after_a_second_of_game_time()
 	{
 		Launch();
+		// Converging particles, on from the start, leave the pool's point, grow and fade in over their
+		// 1.5 s cycle, then go back to the pool.
+		ConvergenceParticlePool pool = Object.FindObjectOfType<ConvergenceParticlePool>();
+		ConvergenceParticle particle = null;
+		for (int i = 0; i < 3 && particle == null; i++)
+		{
+			Frames(1);
+			particle = pool.GetComponentsInChildren<ConvergenceParticle>().FirstOrDefault(p => p.transform.localScale == Vector3.zero);
+		}
+		Assert.Equal(pool.transform.position, particle.transform.position);
+		Frames(45);
+		Assert.NotEqual(pool.transform.position, particle.transform.position);
+		Assert.Equal(0.5f, particle.transform.localScale.x, 3);
+		Assert.Equal(0.5f, particle.renderer.material.color.a, 3);
+		Frames(46);
+		Assert.False(particle.gameObject.activeSelf);
+
 		FXPool fx = Object.FindObjectOfType<FXPool>();
 		GameTimer.setTimeScale(1);	// double speed
 		Vector3 at = new Vector3(4, 2, 0);
@@ -107,12 +124,13 @@ public class PoolLayerTests : GameTest
 	}
 
 	[Fact]
-	public void Converging_particles_come_only_while_active_by_the_time_scale_below_one_and_its_square_above_and_go_back_after_their_cycle()
+	public void Converging_particles_come_by_the_time_scale_below_one_and_its_square_above_and_none_while_inactive()
 	{
 		Launch();
 		ConvergenceParticlePool pool = Object.FindObjectOfType<ConvergenceParticlePool>();
 		System.Func<int> live = () => pool.GetComponentsInChildren<ConvergenceParticle>().Length;
-		Frames(30);
+		pool.setActive(false);
+		Frames(91);	// a cycle of 1.5 s: all go back, none come
 		Assert.Equal(0, live());
 		pool.setActive(true);
 		GameTimer.setTimeScale(1);
@@ -121,11 +139,6 @@ public class PoolLayerTests : GameTest
 		GameTimer.setTimeScale(-1);
 		Frames(13);	// and the 0.8 frame left over, 13 / 60 s x 0.5
 		Assert.Equal(19, live());
-		pool.setActive(false);
-		Frames(79);	// those of double speed are 1.5 s old
-		Assert.Equal(2, live());
-		Frames(15);
-		Assert.Equal(0, live());
 	}
 
 	[Fact]
