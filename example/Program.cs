@@ -99,6 +99,10 @@ public static class Program
 		case "wait":
 			Frames((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / Frame));
 			break;
+		case "lag":
+			for (int i = w.Length > 2 ? int.Parse(w[2]) : 1; i > 0; i--) { Host.Step(float.Parse(w[1], CultureInfo.InvariantCulture)); }
+			Frames(1);
+			break;
 		case "tap":
 		case "drag":
 			if (w[0] == "tap" && w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out f)) {
