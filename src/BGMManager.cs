@@ -209,9 +209,10 @@ public class BGMManager: Singleton<BGMManager>
 		{
 			if(!BGMData[i].isSampleLoop) continue;
 			// Once playback passes intro plus loop length, it jumps back by one loop, so the
-			// section from introSamples to introSamples+loopSamples repeats.
+			// section from introSamples to introSamples+loopSamples repeats; each jump is counted.
 			if(BGMData[i].audio.timeSamples <= BGMData[i].introSamples + BGMData[i].loopSamples)continue;
 			BGMData[i].audio.timeSamples -= BGMData[i].loopSamples;
+			BGMData[i].loopCnt++;
 		}
 	}
 
@@ -268,8 +269,8 @@ public class BGMManager: Singleton<BGMManager>
 	}
 	
 	public	void	playBGM(string name, float vol){
-		setVolume(name, vol);
 		playBGM(name);
+		setVolume(name, vol);
 	}
 	
 	public void stopAllBGM()
@@ -356,12 +357,12 @@ public class BGMManager: Singleton<BGMManager>
 					// adds about 0.0083 a frame.
 					float eachStep = ((BGMData[i].targetVolume - BGMData[i].firstVolume) * Time.deltaTime ) / BGMData[i].fadeInTime;
 					
-					// A target below the start volume gives a negative step; the method returns
-					// and the flag stays set, so it retries each frame.
+					// A target below the start volume gives a negative step; none is taken, and
+					// the check below ends the fade at the target.
 					if(eachStep < 0)
 					{
 						Debug.Log("Error in FadeInFunction of BGMManager");
-						return;
+						eachStep = 0;
 					}
 					
 					EditorVolume[i] += eachStep;
@@ -424,12 +425,12 @@ public class BGMManager: Singleton<BGMManager>
 					BGMData[i].fadeOutTime = 0;
 					EditorVolume[i] = BGMData[i].targetVolume;
 				}else{
-					// Stepping down mirrors fadeIn; a target above the start leaves the fade stuck
-					// the same way.
+					// Stepping down mirrors fadeIn; a target above the start ends the fade at the
+					// target the same way.
 					float eachStep = ((BGMData[i].targetVolume - BGMData[i].firstVolume) * Time.deltaTime ) / BGMData[i].fadeOutTime;
 					if(eachStep > 0){
 						Debug.Log("Error in FadeOutFunction of BGMManager");
-						return;
+						eachStep = 0;
 					}
 					EditorVolume[i] += eachStep;
 				}

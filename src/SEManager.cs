@@ -461,7 +461,7 @@ public class SEManager : Singleton<SEManager>
 					if(changeVol<0.0f)
 					{
 						Debug.Log("Error in FadeInFunction of SEManager");
-						return ;
+						changeVol = 0.0f;
 					}
 					
 					EditorVolume[i] +=changeVol;
@@ -527,7 +527,7 @@ public class SEManager : Singleton<SEManager>
 					if(changeVol>0.0f)
 					{
 						Debug.Log("Error in FadeOutFunction of SEManager");
-						return ;
+						changeVol = 0.0f;
 					}
 					EditorVolume[i] +=changeVol;
 				}

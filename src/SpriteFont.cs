@@ -41,6 +41,7 @@ public class SpriteFont : MonoBehaviour
 		if(mSpriteChar == null)
 		{
 			Debug.Log("SpriteFont: No SpriteChar!");
+			return;
 		}
 
 		// One character cell in local units: FontWidth is divided by the scale so the world-space
@@ -64,6 +65,7 @@ public class SpriteFont : MonoBehaviour
 	public void setText(int num, int digit)
 	{
 		if(mSpriteChar == null) init();
+		if(mSpriteChar == null) return;
 
 		// Skips rebuilding when nothing that affects the layout changed, so calling it every frame
 		// from Update stays cheap.

@@ -60,9 +60,12 @@ public class PauseResultTests : GameTest
 		Assert.False(Pauser.isPause());
 
 		Sound.SE.playSE(Water);
+		const string Hold = "ui_touch_hold_w_a_01_lp";
+		new GameObject(Hold).AddComponent<submit.MuteSEOnPause>();	// one on a root object guards its SE as well
 		Assert.Contains("ResumeButton", Say("app pause", "app resume", "app pause", "app resume", "screen"));
 		Assert.True(Pauser.isPause());	// the second backgrounding does not press resume
 		Assert.Equal(0f, Sound.SE.getVolume(Water));
+		Assert.Equal(0f, Sound.SE.getVolume(Hold));
 		Host.Step(0.2f);
 		Say("wait 0.1");
 		Assert.True(Pauser.isPause());	// the end of a frame skip leaves the player's pause alone

@@ -90,6 +90,12 @@ public class ScoreSliderTests : GameTest
 		Assert.Equal(-0.32f, Copies(font.transform).Max(r => r.transform.position.x), 0.001f);
 		font.setText(7);
 		Assert.Equal("7", shown());
+
+		SpriteFont lost = new GameObject("Lost").AddComponent<SpriteFont>();	// its char prefab is not there
+		lost.SpriteCharPass = "Prefabs/None";
+		Host.Step(1 / 60f);
+		lost.setText(42);
+		Assert.Equal(0, lost.transform.childCount);
 	}
 
 	[Fact]

@@ -120,6 +120,9 @@ public class SoundTests : GameTest
 		bgm.playBGM(Title);
 		Assert.Equal(0, title.timeSamples);
 		Assert.Equal(0.8f, bgm.getVolume(Title));
+		bgm.stopBGM(Title);
+		bgm.playBGM(Title, 0.5f);
+		Assert.Equal(0.5f, bgm.getVolume(Title));
 	}
 
 	[Fact]
@@ -195,6 +198,7 @@ public class SoundTests : GameTest
 		// At 3.5 s, played straight on, they would be past their sections (a frame is 735 samples).
 		Wait(2.5f);
 		Assert.InRange(Source(Title).timeSamples, 44100, 132300 + 735);
+		Assert.Equal(1, Sound.BGM.GetLoopCount(Title));
 		Assert.InRange(Source(Hold).timeSamples, 4410, 13230 + 735);
 	}
 

@@ -10,7 +10,7 @@ namespace submit
         /// </summary>
         void Start()
         {
-            if (transform.parent.GetComponent<MuteSEOnPause>() != null)
+            if (transform.parent != null && transform.parent.GetComponent<MuteSEOnPause>() != null)
             {
                 Destroy(this);
                 return;
