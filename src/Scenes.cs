@@ -56,8 +56,7 @@ public static class Scenes
 			r.AddComponent<SpriteRenderer>().sprite = Host.Sprite("WaterDrop");
 			r.AddComponent<BoxCollider2D>().size = new Vector2(0.15f, 0.2f);
 			r.AddComponent<Rigidbody2D>();
-			// Gravity is added to the speed as it is, so a negative value makes the drop fall.
-			r.AddComponent<WaterDrop>().Gravity = -5;
+			r.AddComponent<WaterDrop>();
 		}));
 		Host.RegisterScene("Logo", BuildLogo);
 		Host.RegisterScene("submit_Launchar_tate", BuildGame);
@@ -305,7 +304,7 @@ public static class Scenes
 				SetSortingLayer building = Spr("Building", w, 6, 2.5f).AddComponent<SetSortingLayer>();
 				building.LayerName = "Default";
 				building.OrderInLayer = -1;
-				Spr("Sign", w, 3, 3).AddComponent<SignCarb>();
+				Spr("Sign", w, 3, 3).AddComponent<SignCarb>().Amplitude = 1;
 				Set(Pot(w, 5, 2.8f), "ActiveRange", 0.3f);
 				Flowerpot thrown = Pot(w, 9, 2.5f);
 				GameObject window = Spr("Window", w, 9, 2.5f);

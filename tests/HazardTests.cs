@@ -292,5 +292,12 @@ public class HazardTests : GameTest
 		Frames(3);
 		Assert.False(drop.activeSelf);
 		Assert.Equal(10, streak.localScale.y);
+
+		GameObject edge = rain.GetObjectForType();
+		edge.transform.position = new Vector3(-0.1f, MainCameraManager.UNDER_LIMIT - 1.5f, 0);	// past the bottom and the left edge at once
+		Frames(1);
+		var free = new System.Collections.Generic.List<GameObject>();
+		for (GameObject d; (d = rain.GetObjectForType()) != null;) { free.Add(d); }
+		Assert.Equal(free.Count, free.Distinct().Count());
 	}
 }

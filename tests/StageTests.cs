@@ -73,6 +73,42 @@ public class StageTests : GameTest
 		Assert.Equal(new[] { "StarOn", "StarOff", "StarOff", "StarOff", "StarOff" }, Stars(board));
 	}
 
+	// A wave prefab with "BGEnd" at end and a camera controller at x that sets the scroll speed when the player passes it.
+	static GameObject Controlled(string name, float end, float x, float speed)
+	{
+		return Host.Prefab(name, r =>
+		{
+			new GameObject("BGEnd").transform.parent = r.transform;
+			r.transform.FindChild("BGEnd").localPosition = new Vector3(end, 0, 0);
+			CameraController controller = new GameObject("CameraController0").AddComponent<CameraController>();
+			controller.transform.parent = r.transform;
+			controller.transform.localPosition = new Vector3(x, 0, 0);
+			controller.TriggerX = true;
+			controller.ScrollSpeedMiddle = new Vector2(speed, 0);
+		});
+	}
+
+	[Fact]
+	public void A_camera_controller_passed_before_the_next_wave_comes_leaves_the_later_waves_controllers_working()
+	{
+		GameManager.BaseSpeed = 1;
+		BackGroundMiddle.ScrollSpeed = Vector3.zero;
+		GameObject camera = new GameObject("Camera");
+		camera.AddComponent<Camera>().orthographicSize = 1;	// takes waves up to x = 2.1
+		camera.tag = "MainCamera";
+		Transform player = new GameObject("Player").transform;
+		GameScroll scroll = new GameObject("GameScroll").AddComponent<GameScroll>();
+		scroll.TitleWave = Controlled("T", 10, 1, -1);
+		scroll.ScrollWavesLV0 = new[] { Controlled("A", 0.2f, 0.1f, -3) };
+		Program.Frames(1);
+		player.position = new Vector3(2, 0, 0);
+		Program.Frames(1);
+		Assert.Equal(-1f, BackGroundMiddle.ScrollSpeed.x);
+		GameObject.Find("T(Clone)").transform.position = new Vector3(-9.5f, 0, 0);	// its end comes in: the next wave
+		Program.Frames(2);
+		Assert.Equal(-3f, BackGroundMiddle.ScrollSpeed.x);
+	}
+
 	[Fact]
 	public void Level_colours_ease_in_and_stop_at_the_last_a_mist_reset_drops_a_level_up_and_backward_time_greys_the_light()
 	{

@@ -72,6 +72,7 @@ namespace quadelia
 			// 最初はどっちにも反応しないように
 			mLevelUp = false;
 			mColorChange = false;
+			mTimer = 0;
 		}
 		
 		// Update is called once per frame

@@ -317,7 +317,7 @@ namespace quadelia
 					mCameraControllerNum++;
 					Transform t = mCameraControllerWave.transform.FindChild("CameraController" + mCameraControllerNum);
 					// When the tracked wave has no more controllers, tracking moves to the newest
-					// wave, but only if that is a different wave.
+					// wave if that is a different wave, else it waits for the next wave.
 					if (t == null && mBG != mCameraControllerWave)
 					{
 						//mBG波に入ったら
@@ -337,6 +337,11 @@ namespace quadelia
 					else if (t != null)
 					{
 						mCameraController = t.GetComponent<CameraController>();
+					}
+					else
+					{
+						mCameraControllerWave = null;
+						mCameraControllerNum = 0;
 					}
 				}
 			}

@@ -113,10 +113,8 @@ namespace quadelia
 					// error is logged instead of thrown.
 					if(i > 31) { throw (new System.IndexOutOfRangeException()); }
 					// Empty names are left out, so they have no dictionary entry and no collision
-					// setting.
-					if(LayerNames[i] == string.Empty ) { continue; }
-					// A duplicate name throws ArgumentException, which ends the loop, so the names
-					// after it are not registered either.
+					// setting; a repeated name keeps its first index.
+					if(LayerNames[i] == string.Empty || Layer.ContainsKey(LayerNames[i])) { continue; }
 					Layer.Add ( LayerNames[i], i);
 				}
 			}

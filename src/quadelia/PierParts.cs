@@ -96,9 +96,8 @@ namespace quadelia
 
         public void UpdateRotateZ(float t)
         {
-            // Scales the range by t but does not add mLowestRotateZ, e.g. range 90 and t 0.5 give
-            // 45 degrees.
-            float z = (mHighestRotateZ - mLowestRotateZ) * t;
+            // Scales the range by t from mLowestRotateZ, e.g. 10 to 90 and t 0.5 give 50 degrees.
+            float z = mLowestRotateZ + (mHighestRotateZ - mLowestRotateZ) * t;
             Debug.Log (t);
             transform.rotation = Quaternion.Euler(0.0f, transform.localEulerAngles.y, z);
         }

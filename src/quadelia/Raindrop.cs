@@ -82,7 +82,8 @@ namespace quadelia
             pos += BackGroundMiddle.ScrollSpeed * Time.deltaTime;
 
             //左端まで来たらそこで終了(プレイヤーはもう逃げていないので)
-            if (pos.x <= -0.1f)
+            // A drop already pooled above this frame is not pooled twice.
+            if (pos.x <= -0.1f && gameObject.activeSelf)
             {
                 //開始地点へとワープ
                 Init();

@@ -51,11 +51,11 @@ namespace quadelia{
 	    }
 
 	    /// <summary>
-	    /// The texture offset is reset here, but mOffsetX keeps its value and is written back on
-	    /// the next Update.
+	    /// The texture offset and mOffsetX are reset together, so the next Update starts from 0.
 	    /// </summary>
 	    public void reset()
 	    {
+		    mOffsetX = 0;
 		    this.renderer.material.SetTextureOffset( "_MainTex", Vector2.zero );
 		    transform.position = mDefaultPosition;
 	    }

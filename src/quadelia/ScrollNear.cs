@@ -40,6 +40,7 @@ namespace quadelia{
 
 	    public void reset()
 	    {
+		    mOffsetX = 0;
 		    this.renderer.material.SetTextureOffset( "_MainTex", Vector2.zero );
 		    transform.position = mDefaultPosition;
 	    }

@@ -24,10 +24,10 @@ namespace quadelia{
 			}
 			
 			// 0～2πの時刻を渡している
-			float diffY = Mathf.Sin (mTimer * mFrequencyInv * 2 * Mathf.PI);
+			float diffY = Amplitude * Mathf.Sin (mTimer * mFrequencyInv * 2 * Mathf.PI);
 			
 			// Only the change from the last frame is applied, so the bob stays around the starting
-			// y with amplitude 1; Amplitude is not used.
+			// y with its Amplitude.
 			transform.position += new Vector3(0, diffY - mLastYDiff, 0);
 			
 			

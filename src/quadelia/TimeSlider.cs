@@ -175,7 +175,8 @@ namespace quadelia
 
 			// SE管理変数リセット
 			mMoveLengthUpward = mMoveLengthDownward = 0f;
-			// mRaiseLength and mRaiseTime are not reset here.
+			mRaiseLength = 0f;
+			mRaiseTime = float.NegativeInfinity;
 			mDoNotMoveTimeUpward = mDoNotMoveTimeDownward = float.NegativeInfinity;
 			mFallLength = 0f;
 			mFallTime = float.NegativeInfinity;

@@ -70,9 +70,8 @@ namespace quadelia
                     }
                     break;
                 case State.Falling:
-                    // Gravity is added to a positive velocity, so without a rotated or flipped
-                    // parent the drop moves upward in world Y.
-                    mVelocityY += Gravity * Time.deltaTime * GameTimer.getTimeScale();
+                    // Gravity pulls the velocity down, so a positive value makes the drop fall.
+                    mVelocityY -= Gravity * Time.deltaTime * GameTimer.getTimeScale();
                     transform.position += new Vector3(0,mVelocityY * Time.deltaTime * GameTimer.getTimeScale(),0);
                     break;
             }

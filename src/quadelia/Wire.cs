@@ -113,9 +113,8 @@ namespace quadelia
                     t -= CycleTime;
                 dataMegapascal = ElecCurve.Evaluate(t / CycleTime);
 
-                // The looked-ahead curve value is compared with AnnounceTime itself, so that
-                // number is also the trigger level.
-                if (!isAnnounced && dataMegapascal >= AnnounceTime)
+                // The warning comes when the looked-ahead curve value reaches the spark level of 1.
+                if (!isAnnounced && dataMegapascal >= 1)
                 {
                     isAnnounced = true;
                     Singleton<FXPool>.Instance.GenerateElectricFX(transform.position);
