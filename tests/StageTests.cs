@@ -35,15 +35,27 @@ public class StageTests : GameTest
 		Assert.Equal(-2.5f, BackGroundMiddle.ScrollSpeed.x);
 	}
 
-	// A wave prefab whose "BGEnd" lies 0.2 to its right, so a standing camera takes one a frame.
-	static GameObject Wave(string name)
+	// A wave prefab whose "BGEnd" lies 0.2 (or end) to its right, so a standing camera takes one a frame.
+	static GameObject Wave(string name, float end = 0.2f, System.Action<GameObject> fill = null)
 	{
 		return Host.Prefab(name, r =>
 		{
-			Transform end = new GameObject("BGEnd").transform;
-			end.parent = r.transform;
-			end.localPosition = new Vector3(0.2f, 0, 0);
+			Transform bgEnd = new GameObject("BGEnd").transform;
+			bgEnd.parent = r.transform;
+			bgEnd.localPosition = new Vector3(end, 0, 0);
+			fill?.Invoke(r);
 		});
+	}
+
+	// A stage held still, seen by a small camera, with a player at the origin.
+	static GameScroll Stage()
+	{
+		BackGroundMiddle.ScrollSpeed = Vector3.zero;
+		GameObject camera = new GameObject("Camera");
+		camera.AddComponent<Camera>().orthographicSize = 1;	// takes waves up to x = 2.1
+		camera.tag = "MainCamera";
+		new GameObject("Player");
+		return new GameObject("GameScroll").AddComponent<GameScroll>();
 	}
 
 	[Fact]
@@ -51,12 +63,7 @@ public class StageTests : GameTest
 	{
 		Scenes.Register();	// the level board
 		Random.seed = 1;
-		BackGroundMiddle.ScrollSpeed = Vector3.zero;
-		GameObject camera = new GameObject("Camera");
-		camera.AddComponent<Camera>().orthographicSize = 1;	// takes waves up to x = 2.1
-		camera.tag = "MainCamera";
-		new GameObject("Player");
-		GameScroll scroll = new GameObject("GameScroll").AddComponent<GameScroll>();
+		GameScroll scroll = Stage();
 		scroll.TitleWave = Wave("T");
 		scroll.ScrollWavesLV0 = new[] { Wave("A"), Wave("B"), Wave("C") };
 		scroll.ScrollWavesLV1 = new[] { Wave("D"), Wave("E") };
@@ -76,10 +83,8 @@ public class StageTests : GameTest
 	// A wave prefab with "BGEnd" at end and a camera controller at x that sets the scroll speed when the player passes it.
 	static GameObject Controlled(string name, float end, float x, float speed)
 	{
-		return Host.Prefab(name, r =>
+		return Wave(name, end, r =>
 		{
-			new GameObject("BGEnd").transform.parent = r.transform;
-			r.transform.FindChild("BGEnd").localPosition = new Vector3(end, 0, 0);
 			CameraController controller = new GameObject("CameraController0").AddComponent<CameraController>();
 			controller.transform.parent = r.transform;
 			controller.transform.localPosition = new Vector3(x, 0, 0);
@@ -92,16 +97,11 @@ public class StageTests : GameTest
 	public void A_camera_controller_passed_before_the_next_wave_comes_leaves_the_later_waves_controllers_working()
 	{
 		GameManager.BaseSpeed = 1;
-		BackGroundMiddle.ScrollSpeed = Vector3.zero;
-		GameObject camera = new GameObject("Camera");
-		camera.AddComponent<Camera>().orthographicSize = 1;	// takes waves up to x = 2.1
-		camera.tag = "MainCamera";
-		Transform player = new GameObject("Player").transform;
-		GameScroll scroll = new GameObject("GameScroll").AddComponent<GameScroll>();
+		GameScroll scroll = Stage();
 		scroll.TitleWave = Controlled("T", 10, 1, -1);
 		scroll.ScrollWavesLV0 = new[] { Controlled("A", 0.2f, 0.1f, -3) };
 		Program.Frames(1);
-		player.position = new Vector3(2, 0, 0);
+		GameObject.Find("Player").transform.position = new Vector3(2, 0, 0);
 		Program.Frames(1);
 		Assert.Equal(-1f, BackGroundMiddle.ScrollSpeed.x);
 		GameObject.Find("T(Clone)").transform.position = new Vector3(-9.5f, 0, 0);	// its end comes in: the next wave
