@@ -2,8 +2,6 @@ using UnityEngine;
 
 namespace quadelia
 {
-	using Screen = Screen;
-
 	/// <summary>
 	/// 画面比率を崩さないようにするスクリプト
 	/// </summary>
@@ -30,7 +28,7 @@ namespace quadelia
 			Vector2 size = new Vector2 ( Screen.width,Screen.height);
 
 			// 必要な幅を割り出す
-			float NeededWidth = (float)(DefaultSliderWidth * size.y / FixHeight);
+			float NeededWidth = DefaultSliderWidth * size.y / FixHeight;
 
 			// ゲーム上で使用する横幅を算出
 			float wid = size.x - NeededWidth;

@@ -18,7 +18,7 @@ namespace quadelia
 		/// <summary>
 		/// hit extent (radius)
 		/// </summary>
-		public Vector3 Extent = (Vector3)Vector2.one;
+		public Vector3 Extent = Vector2.one;
 		
 		/// <summary>
 		/// the time after next hit's vanish. 0 is start of cycle, 1 is end of cycle.

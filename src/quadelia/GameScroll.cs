@@ -192,7 +192,7 @@ namespace quadelia
 					mUsedWaveCount++;
 
 					//1-bit,2-bit,4-bit,8-bit・・・
-					mUsedWave |= (uint)(1 << (wave & 31));
+					mUsedWave |= (uint)(1 << wave);
 				
 					// Once all waves have been used, the bit mask is cleared and a new round
 					// begins.

@@ -55,7 +55,7 @@ namespace quadelia
 				return;
 			}
 			
-			transform.position += (Vector3)BackGroundMiddle.ScrollSpeed * Time.deltaTime;
+			transform.position += BackGroundMiddle.ScrollSpeed * Time.deltaTime;
 			
 			// Once it leaves the camera's x range with a 1.5 margin, it hides and stays hidden
 			// until reset.

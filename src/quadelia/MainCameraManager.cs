@@ -42,7 +42,7 @@ namespace quadelia
 		{
 			// A GameObject named "Player" has to exist when this runs, or the lines after this one
 			// fail.
-			PlayerObj = GameObject.Find("Player").gameObject;
+			PlayerObj = GameObject.Find("Player");
 
 			Vector3 pos = PlayerObj.transform.position;
 			// The player is moved once to the x set by PlayerPositionX; after this it is not moved

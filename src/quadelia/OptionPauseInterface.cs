@@ -173,7 +173,7 @@ namespace quadelia
 			}
 			// Linear scaling of the captured default, e.g. default 0.8 at level 2 of 3 gives
 			// 0.8*2/3 = 0.533; level 0 mutes.
-			Sound.BGM.BGMVolume = mDefaultBGMVol * mBGMVol / (float)mBGMVolMax;
+			Sound.BGM.BGMVolume = mDefaultBGMVol * mBGMVol / mBGMVolMax;
 		}
 
 		void changeSEIcon()
@@ -191,7 +191,7 @@ namespace quadelia
 			{
 				mDefaultSEVol = Sound.SE.SEVolume;
 			}
-			Sound.SE.SEVolume = mDefaultSEVol * mSEVol / (float)mSEVolMax;
+			Sound.SE.SEVolume = mDefaultSEVol * mSEVol / mSEVolMax;
 		}
 
 		public static void changeLayout()

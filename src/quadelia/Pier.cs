@@ -157,7 +157,7 @@ namespace quadelia
         /// </summary>
         private void playMoveSound(float animeTime)
         {
-            int num = Mathf.FloorToInt(animeTime * (float)(mPlaySoundNum ));
+            int num = Mathf.FloorToInt(animeTime * mPlaySoundNum);
             if(mLastPlaySoundPos != num) {
                 if(num != mPlaySoundNum ) {
                     float posx = Camera.main.WorldToViewportPoint(this.transform.position).x;

@@ -150,7 +150,7 @@ namespace submit
 		public void SetLeftTime( float time )
 		{
 			leftTime	= time;
-			timeRate	= leftTime/(float)limitTime;
+			timeRate	= leftTime/limitTime;
 		}
 	
 		/// <summary>

@@ -146,7 +146,7 @@ public class PopupWindow : MonoBehaviour {
 				// The count is cleared only when the prompt actually opens, so a cancelled wait
 				// keeps it for the next check.
 				mLaunchCount	= 0;
-				PlayerPrefs.SetInt(LAUNCH_COUNT_KEY, (int)0);
+				PlayerPrefs.SetInt(LAUNCH_COUNT_KEY, 0);
 			} else if (Input.GetButtonDown ("Fire1")) {
 				// stop
 				Debug.Log("PopupWIndow : Tap");
@@ -174,18 +174,18 @@ public class PopupWindow : MonoBehaviour {
 			Application.OpenURL(url);
 			mIsPopup = false;
 			mState = (int)STATE.NO_POPUP_FOREVER;	// iPhoneストアでのフィードバックが決まったら.
-			PlayerPrefs.SetInt (STATE_KEY, (int)mState );
+			PlayerPrefs.SetInt (STATE_KEY, mState );
 			break;
 		case PopupUtility.RESULT.CANCEL:
 			mIsPopup = false;
 			// Cancel keeps the prompt possible, but only through DisplayPopupWindow from now on.
 			mState = (int)STATE.LATE_POPUP;
-			PlayerPrefs.SetInt (STATE_KEY, (int)mState );
+			PlayerPrefs.SetInt (STATE_KEY, mState );
 			break;
 		case PopupUtility.RESULT.OTHER:
 			mIsPopup = false;
 			mState = (int)STATE.NO_POPUP_FOREVER;	// iPhoneストアでのフィードバックが決まったら.
-			PlayerPrefs.SetInt (STATE_KEY, (int)mState );
+			PlayerPrefs.SetInt (STATE_KEY, mState );
 			break;
 		}
 	}
