@@ -20,7 +20,7 @@ namespace quadelia
 			// Only filters present when Start runs are found; ones created later stay unaffected.
 			mlAudioLowPassFilter = Object.FindObjectsOfType<AudioLowPassFilter>();
 			for(int i = 0; i < mlAudioLowPassFilter.Length; i ++){
-				mlAudioLowPassFilter[i].cutoffFrequency = 22000f;
+				mlAudioLowPassFilter[i].cutoffFrequency = MaxFrequency;
 			}
 		}
 		
@@ -40,7 +40,7 @@ namespace quadelia
 				}
 			} else {
 				for(int i = 0; i < mlAudioLowPassFilter.Length; i ++){
-					mlAudioLowPassFilter[i].cutoffFrequency = 22000f;
+					mlAudioLowPassFilter[i].cutoffFrequency = MaxFrequency;
 				}
 			}
 		}

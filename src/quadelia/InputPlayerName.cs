@@ -12,7 +12,7 @@ namespace quadelia
         private const int MAX_LENGTH = 6;
 
         private const string mDefaultName = "Player";
-        private static string mName = "Player";
+        private static string mName = mDefaultName;
         public static string getName() { return mName; }
 
         TouchScreenKeyboard mKeyboard = null;
@@ -43,7 +43,7 @@ namespace quadelia
                 //最大長の制限
                 if (changeString.Length > MAX_LENGTH)
                 {
-                    changeString = changeString.Remove(6);
+                    changeString = changeString.Remove(MAX_LENGTH);
                 }
 
                 //何も打ち込まないときまでスペースを作れないようにする
@@ -62,7 +62,7 @@ namespace quadelia
                 //最大長の制限
                 if (mName.Length > MAX_LENGTH)
                 {
-                    mName = mName.Remove(6);
+                    mName = mName.Remove(MAX_LENGTH);
                 }
 
                 mKeyboard = null;

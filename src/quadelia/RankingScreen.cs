@@ -109,7 +109,7 @@ namespace quadelia
 		{
 			// Children named RankingCell1 to RankingCell10 have to exist; only EASY scores are
 			// shown.
-			for (int i = 0; i < 10; ++i)
+			for (int i = 0; i < ScoreManager.MAX_RANK_NUM; ++i)
 			{
 				// This local variable hides the component's transform; it refers to the cell.
 				Transform transform = mInstance.transform.FindChild("RankingCell" + (i + 1));

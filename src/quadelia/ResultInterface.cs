@@ -54,8 +54,8 @@ namespace quadelia
 				break;
 			case JumpState.Title:
 				FadeMask.setFade(FadeMask.State.FadeOut, 1f);
-				Sound.BGM.fadeOutPrepare("m01_stage_rain_intro_loop_sus", Sound.BGM.getVolume("m01_stage_rain_intro_loop_sus"), 0f,
-					Sound.BGM.getFadeOutTime("m01_stage_rain_intro_loop_sus"));
+				Sound.BGM.fadeOutPrepare(Sound.BGMList.STAGE, Sound.BGM.getVolume(Sound.BGMList.STAGE), 0f,
+					Sound.BGM.getFadeOutTime(Sound.BGMList.STAGE));
 				GameObject.Find("GameManager").GetComponent<GameManager>().playTitleBGM();
 				GameObject.Find("TimeSliderRipple").GetComponent<TimeSliderRipple>().reset();
 				break;

@@ -30,9 +30,9 @@ namespace quadelia{
 				{
 					continue;
 				}
-				// 57.29578 converts radians to degrees. Y is negated so the angle follows screen
-				// orientation, and the curve input runs from 0 to 1 over the particle's life.
-				tmpParticle[i].rotation = 57.29578f * Mathf.Atan2( -tmpParticle[i].velocity.y, tmpParticle[i].velocity.x ) + ParticleRotation + CurveAdditiveRotation.Evaluate( 1f - tmpParticle[i].lifetime / tmpParticle[i].startLifetime );
+				// Y is negated so the angle follows screen orientation, and the curve input runs from
+				// 0 to 1 over the particle's life.
+				tmpParticle[i].rotation = Mathf.Rad2Deg * Mathf.Atan2( -tmpParticle[i].velocity.y, tmpParticle[i].velocity.x ) + ParticleRotation + CurveAdditiveRotation.Evaluate( 1f - tmpParticle[i].lifetime / tmpParticle[i].startLifetime );
 			}
 			particleSystem.SetParticles(tmpParticle, num);
 
