@@ -83,7 +83,6 @@ public class SpriteFont : MonoBehaviour
 
 		// The sign is dropped; negatives render as their magnitude.
 		int tmp = Mathf.Abs(num);
-		int childCount = digit;
 
 		int i=0;
 		for(;i < digit; i++)
@@ -93,7 +92,7 @@ public class SpriteFont : MonoBehaviour
 			// digit 4 gives 0,0,4,2 (zero-padded); higher digits that do not fit are cut off.
 			int j = tmp%10;
 			tmp/= 10;
-			setChar(0, childCount-i-1, childCount, j, i);
+			setChar(0, digit-i-1, digit, j, i);
 		}
 		// Children beyond the needed count are destroyed; Destroy is deferred to frame end, so
 		// childCount is unchanged during this loop.

@@ -213,15 +213,15 @@ namespace quadelia
 					}
 				}
 
-				GameObject tollWave = getPoolWave(mLevel, wave);
+				GameObject poolWave = getPoolWave(mLevel, wave);
 				
-				if(tollWave != null)
+				if(poolWave != null)
 				{
-					tollWave.SetActive(true);
+					poolWave.SetActive(true);
 					// Offset by one frame of scroll so the new wave lines up with the old one
 					// after this frame's movement.
-					tollWave.transform.position = mBGEnd.transform.position + BackGroundMiddle.ScrollSpeed * Time.deltaTime;
-					mBG = tollWave;				
+					poolWave.transform.position = mBGEnd.transform.position + BackGroundMiddle.ScrollSpeed * Time.deltaTime;
+					mBG = poolWave;				
 				}
 				else
 				{
@@ -418,12 +418,11 @@ namespace quadelia
 				{
 					if(mScrollWavesPool[level+multiple][i] == null || mScrollWavesPool[level+multiple][i].activeSelf)
 					{
-						GameObject Wavy;
-						Wavy = Instantiate(srcWaves[i]) as GameObject;
-						mScrollWavesPool[level+multiple][i] = Wavy;
+						GameObject poolWave = Instantiate(srcWaves[i]) as GameObject;
+						mScrollWavesPool[level+multiple][i] = poolWave;
 						
-						Wavy.SetActive( false );
-						Wavy.transform.parent = mPoolObject.transform;
+						poolWave.SetActive( false );
+						poolWave.transform.parent = mPoolObject.transform;
 					}
 				}
 				// Only the top level loops to fill its extra copies.
@@ -445,11 +444,11 @@ namespace quadelia
 			int multiple = 0;
 			do
 			{
-				GameObject tollWave = mScrollWavesPool[level+multiple][num];
+				GameObject poolWave = mScrollWavesPool[level+multiple][num];
 
-				if(tollWave != null && !tollWave.activeSelf)
+				if(poolWave != null && !poolWave.activeSelf)
 				{
-					return tollWave;
+					return poolWave;
 				}
 				
 				if(level < mLevelMax) break;

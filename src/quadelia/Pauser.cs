@@ -10,7 +10,7 @@ namespace quadelia
 	/// </summary>
 	public class Pauser : MonoBehaviour
 	{
-		private Behaviour[] mPauseBheavs;
+		private Behaviour[] mPauseBehaviours;
 		private Rigidbody[] mRigidbodies;
 		private Vector3[] mRigidbodyVels;
 		private Vector3[] mRigidbodyAngleVels;
@@ -48,14 +48,14 @@ namespace quadelia
 		{
 			// A non-null saved list means this object is already paused, so a second OnPause does
 			// nothing.
-			if (mPauseBheavs != null)
+			if (mPauseBehaviours != null)
 			{
 				return;
 			}
 
 			//有効化されているビヘイビアのみ取得して、保存
-			mPauseBheavs = Array.FindAll(GetComponentsInChildren<Behaviour>(), obj => obj.enabled);
-			foreach (Behaviour obj in mPauseBheavs)
+			mPauseBehaviours = Array.FindAll(GetComponentsInChildren<Behaviour>(), obj => obj.enabled);
+			foreach (Behaviour obj in mPauseBehaviours)
 			{
 				//無効に
 				obj.enabled = false;
@@ -113,12 +113,12 @@ namespace quadelia
 		protected void OnResume()
 		{
 			// Does nothing for an object that was never paused.
-			if (mPauseBheavs == null)
+			if (mPauseBehaviours == null)
 			{
 				return;
 			}
 
-			foreach (Behaviour obj in mPauseBheavs)
+			foreach (Behaviour obj in mPauseBehaviours)
 			{
 				//生きているなら
 				if(obj)
@@ -177,7 +177,7 @@ namespace quadelia
 			}
 
 			//保存したものを削除
-			mPauseBheavs = null;
+			mPauseBehaviours = null;
 			
 			mRigidbodies = null;
 			mRigidbodyVels = null;

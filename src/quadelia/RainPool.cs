@@ -155,11 +155,11 @@ namespace quadelia
 			// Returns null when every drop is in use; callers must handle that.
 			if (raindropObject.Count > 0) 
 			{
-				GameObject spash = raindropObject[0];
+				GameObject raindrop = raindropObject[0];
 				raindropObject.RemoveAt(0);
-				spash.SetActive(true);
-				spash.tag = "RaindropFalling";
-				return spash;
+				raindrop.SetActive(true);
+				raindrop.tag = "RaindropFalling";
+				return raindrop;
 			}
 			
 			return null;

@@ -111,10 +111,9 @@ namespace quadelia
 			// shown.
 			for (int i = 0; i < ScoreManager.MAX_RANK_NUM; ++i)
 			{
-				// This local variable hides the component's transform; it refers to the cell.
-				Transform transform = mInstance.transform.FindChild("RankingCell" + (i + 1));
-				transform.FindChild("Score").gameObject.GetComponent<SpriteFont>().setText(mScoreManager.getLocalScore(ScoreManager.DifficultyType.EASY, i));
-				transform.FindChild("Name").gameObject.GetComponent<TextMesh>().text = mScoreManager.getLocalName(ScoreManager.DifficultyType.EASY, i);
+				Transform cell = mInstance.transform.FindChild("RankingCell" + (i + 1));
+				cell.FindChild("Score").gameObject.GetComponent<SpriteFont>().setText(mScoreManager.getLocalScore(ScoreManager.DifficultyType.EASY, i));
+				cell.FindChild("Name").gameObject.GetComponent<TextMesh>().text = mScoreManager.getLocalName(ScoreManager.DifficultyType.EASY, i);
 			}
 		}
 

@@ -22,9 +22,9 @@ namespace quadelia
 			// mChoshinRotateNum counts full turns of choshin (0..11); each adds 30 degrees, and
 			// the current choshin angle adds 1/12 of its sweep, e.g. 3 turns plus a 90 degree
 			// sweep gives -(90+7.5) = -97.5.
-			float tanshinRadius = -mChoshinRotateNum*30f;
-			tanshinRadius -= ((360f-mChoshin.transform.rotation.eulerAngles.z)%360f)*0.083333336f;
-			mTanshin.rotation = Quaternion.Euler(new Vector3(0, 0, tanshinRadius));
+			float tanshinAngle = -mChoshinRotateNum*30f;
+			tanshinAngle -= ((360f-mChoshin.transform.rotation.eulerAngles.z)%360f)*0.083333336f;
+			mTanshin.rotation = Quaternion.Euler(new Vector3(0, 0, tanshinAngle));
 		}
 
 		public void addChoshinRotateNum()

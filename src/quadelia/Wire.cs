@@ -75,8 +75,8 @@ namespace quadelia
 
 
             // The curve is sampled on normalised 0..1 cycle time.
-            float dataMegapascal = ElecCurve.Evaluate(mTimer / CycleTime);
-            if (dataMegapascal >= 1)
+            float elecLevel = ElecCurve.Evaluate(mTimer / CycleTime);
+            if (elecLevel >= 1)
             {
                 mParticleSystemPtr.Play(true);//再生する
 
@@ -111,10 +111,10 @@ namespace quadelia
                 // ahead samples 0.3.
                 if (t > CycleTime)
                     t -= CycleTime;
-                dataMegapascal = ElecCurve.Evaluate(t / CycleTime);
+                elecLevel = ElecCurve.Evaluate(t / CycleTime);
 
                 // The warning comes when the looked-ahead curve value reaches the spark level of 1.
-                if (!isAnnounced && dataMegapascal >= 1)
+                if (!isAnnounced && elecLevel >= 1)
                 {
                     isAnnounced = true;
                     Singleton<FXPool>.Instance.GenerateElectricFX(transform.position);
