@@ -109,8 +109,7 @@ namespace quadelia
 			Vector3 temp = Vector3.zero;
 			// Tilt grows quadratically from 0 to 60 degrees over the wobble; at half time it is 15
 			// degrees.
-			float tempz = 60.0f * Mathf.Pow (mTimer / PreliminaryActionTime, 2.0f);
-			temp.z = tempz;
+			temp.z = 60.0f * Mathf.Pow (mTimer / PreliminaryActionTime, 2.0f);
 			transform.eulerAngles = temp;
 			
 			if (mIsPlayedFallSound == false) {
@@ -126,8 +125,7 @@ namespace quadelia
 		{
 			Vector3 temp = Vector3.zero;
 			// Spins 75 degrees per scaled second while falling.
-			float tempz = 75.0f * Time.deltaTime * GameTimer.getTimeScale ();
-			temp.z = tempz;
+			temp.z = 75.0f * Time.deltaTime * GameTimer.getTimeScale ();
 			transform.Rotate (temp);
 			
 			// Gravity acts on y only; x is held fixed at HorizontalMove each frame.

@@ -45,8 +45,7 @@ namespace quadelia
 			}
 			
 			/* direct the pendulum */
-			Vector3 tempeuler = new Vector3 (0, 0, Mathf.Cos (Mathf.PI * (mTimer / (CycleTime * 0.5f))) * AngleLimit);
-			transform.eulerAngles = tempeuler;
+			transform.eulerAngles = new Vector3 (0, 0, Mathf.Cos (Mathf.PI * (mTimer / (CycleTime * 0.5f))) * AngleLimit);
 		}
 		
 		private void manageSound (float befTime, float aftTime)

@@ -32,8 +32,7 @@ namespace quadelia
         {
             // DefaultScale is shrunk by deleteRaindrop, so it is reset here before each reuse.
             DefaultScale = NormalScale;
-            Vector3 scale = DefaultScale;
-            mSprite.transform.localScale = scale;
+            mSprite.transform.localScale = DefaultScale;
             isDropped = false;
             
             // Re-enables the collider that Drop turns off, so a pooled drop can hit again.
